@@ -3,6 +3,7 @@ using Rendario.Applications.Perseus.Project;
 using Maps.Plugins.Interfaces;
 using ILayer = Maps.Plugins.Interfaces.ILayer;
 using ILayerGroup = Maps.Plugins.Interfaces.ILayerGroup;
+using IVisibleLayer = Maps.Plugins.Interfaces.IVisibleLayer;
 
 namespace Maps.Plugins.Adapters
 {

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ILayer = Rendario.Applications.Perseus.Project.ILayer;
 using ILayerGroup = Rendario.Applications.Perseus.Project.ILayerGroup;
+using IVisibleLayer = Maps.Plugins.Interfaces.IVisibleLayer;
 
 namespace Maps.Plugins.Adapters
 {

@@ -15,6 +15,7 @@ using System.ComponentModel;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Media;
+using ILayer = Rendario.Applications.Perseus.Project.ILayer;
 
 namespace Maps.Plugins.Adapters
 {

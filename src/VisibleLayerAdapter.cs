@@ -8,6 +8,7 @@ using Rendario.Applications.Perseus.Project;
 
 using Maps.Plugins.Interfaces;
 using ILayer = Rendario.Applications.Perseus.Project.ILayer;
+using IVisibleLayer = Maps.Plugins.Interfaces.IVisibleLayer;
 using Position = Rendario.Applications.Perseus.Base.Types.Position;
 using Size = Rendario.Applications.Perseus.Base.Types.Size;
 
