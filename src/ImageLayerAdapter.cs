@@ -40,17 +40,27 @@ namespace Maps.Plugins.Adapters
         }
 
         /// <summary>
-        /// Builds new collection instances each time, so a ReadOnlyObservableCollection taken
-        /// earlier keeps the old contents and raises no change.
+        /// Creates the collections once, then clears and refills them, so a
+        /// ReadOnlyObservableCollection taken earlier follows the layer and raises its changes.
         /// </summary>
         private void RefreshChannelDefinitions()
         {
-            channelDefinitions = new ObservableCollection<IChannelDefinition>();
+            if (channelDefinitions == null)
+            {
+                channelDefinitions = new ObservableCollection<IChannelDefinition>();
+                readonlyChannelDefinitions = new ReadOnlyObservableCollection<IChannelDefinition>(channelDefinitions);
+            }
+            channelDefinitions.Clear();
             foreach (var channelDef in ImagePyramidLayer.ChannelDefinitions)
             {
                 channelDefinitions.Add(channelDef);
             }
-            readonlyChannelDefinitions = new ReadOnlyObservableCollection<IChannelDefinition>(channelDefinitions);
+        }
+
+        protected override void OnDestroyed()
+        {
+            ImagePyramidLayer.ChannelDefinitions.CollectionChanged -= ChannelDefinitions_CollectionChanged;
+            base.OnDestroyed();
         }
 
         /// <summary>

@@ -605,8 +605,7 @@ namespace Maps.Plugins.Adapters
             {
                 lock (tileAdapterRefs)
                 {
-                    // The entry is kept after notifying. A later request for the same TileData
-                    // gets the destroyed adapter back if it is still alive.
+                    // The entry is removed after notifying, as DisableTiles clears all of them.
                     if (tileAdapterRefs.ContainsKey(tile))
                     {
                         WeakReference weakRef = tileAdapterRefs[tile];
@@ -615,6 +614,7 @@ namespace Maps.Plugins.Adapters
                         {
                             adapter.TileDestroyed();
                         }
+                        tileAdapterRefs.Remove(tile);
                     }
                 }
             }

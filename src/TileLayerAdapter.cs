@@ -216,10 +216,9 @@ namespace Maps.Plugins.Adapters
         {
             get
             {
-                // Built lazily on first access, then rebuilt on every change to the layer's
-                // collection. Each rebuild creates new collection instances, so a caller holding
-                // an earlier reference keeps the old snapshot and gets no notifications from later
-                // changes.
+                // Built lazily on first access, then refilled on every change to the layer's
+                // collection. The same instances are kept, so a caller holding an earlier
+                // reference sees later changes and their notifications.
                 if (channelDefinitions == null)
                 {
                     RefreshChannelDefinitions();
@@ -232,7 +231,7 @@ namespace Maps.Plugins.Adapters
         {
             // Each histogram is unregistered while its channel is still at index 0, because its
             // Guid is read from there. Every RemoveAt also raises CollectionChanged, which
-            // rebuilds the read-only copy once per removed channel. An empty list does nothing.
+            // refills the read-only copy once per removed channel. An empty list does nothing.
             while (TileLayer.ChannelDefinitions.Count > 0)
             {
                 histogramService.UnregisterHistogram(TileLayer.ChannelDefinitions[0].Guid);
@@ -458,14 +457,18 @@ namespace Maps.Plugins.Adapters
 
         private void RefreshChannelDefinitions()
         {
-            // A fresh copy of the layer's list, so plugins see the current items through a
+            // A copy of the layer's list, so plugins see the current items through a
             // read-only wrapper and cannot add or remove through it.
-            channelDefinitions = new ObservableCollection<IChannelDefinition>();
+            if (channelDefinitions == null)
+            {
+                channelDefinitions = new ObservableCollection<IChannelDefinition>();
+                readonlyChannelDefinitions = new ReadOnlyObservableCollection<IChannelDefinition>(channelDefinitions);
+            }
+            channelDefinitions.Clear();
             foreach (var channelDefinition in TileLayer.ChannelDefinitions)
             {
                 channelDefinitions.Add(channelDefinition);
             }
-            readonlyChannelDefinitions = new ReadOnlyObservableCollection<IChannelDefinition>(channelDefinitions);
         }
 
         #endregion // event handlers

@@ -125,10 +125,12 @@ namespace Maps.Plugins.Adapters.Tests
             var channel = new ChannelDefinition();
             Pyramids.Add(layer.Guid, new ImagePyramid(new System.Drawing.Size(640, 480)));
             var adapter = Adapters.CreateAdapter(layer);
+            var channels = adapter.ChannelDefinitions;
 
             layer.ChannelDefinitions.Add(channel);
 
-            Assert.Same(channel, adapter.ChannelDefinitions.Single());
+            Assert.Same(channel, channels.Single());
+            Assert.Same(channels, adapter.ChannelDefinitions);
             Assert.Equal((640, 480), (adapter.WidthInPixels, adapter.HeightInPixels));
         }
 

@@ -56,12 +56,14 @@ namespace Maps.Plugins.Adapters.Tests
             var histogram = Histograms.GetHistogram(channel.Guid);
             Assert.Equal((10, 200), (histogram.MinPixelIntensity, histogram.MaxPixelIntensity));
 
+            var channels = adapter.ChannelDefinitions;
             adapter.AddChannel(channel);
             Assert.Same(channel, layer.ChannelDefinitions.Single());
-            Assert.Same(channel, adapter.ChannelDefinitions.Single());
+            Assert.Same(channel, channels.Single());
 
             adapter.ClearChannels();
             Assert.Empty(layer.ChannelDefinitions);
+            Assert.Empty(channels);
             Assert.NotSame(histogram, Histograms.GetHistogram(channel.Guid));
         }
 
