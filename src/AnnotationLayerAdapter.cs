@@ -72,7 +72,6 @@ namespace Maps.Plugins.Adapters
                 default:
                     break;
             }
-            ;
         }
 
         protected AnnotationLayer AnnotationLayer => Layer as AnnotationLayer;
