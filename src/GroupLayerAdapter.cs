@@ -78,8 +78,7 @@ namespace Maps.Plugins.Adapters
             {
                 // Children are resolved through Adapters so each project layer maps to the adapter
                 // the layers directory hands out.
-                var layer = Adapters.CreateAdapter(l);
-                layers.Add(layer);
+                layers.Add(Adapters.CreateAdapter(l));
             }
         }
     }

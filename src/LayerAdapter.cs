@@ -100,8 +100,7 @@ namespace Maps.Plugins.Adapters
             // value.
             set
             {
-                var displayName = layersManagerService.VerifyLayerDisplayName(this, value);
-                Layer.DisplayName = displayName;
+                Layer.DisplayName = layersManagerService.VerifyLayerDisplayName(this, value);
             }
         }
 

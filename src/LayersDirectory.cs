@@ -122,8 +122,7 @@ namespace Maps.Plugins.Adapters
                 {
                     // The record captures the project current at creation time and keeps it for
                     // the life of the entry.
-                    PerseusProject project = projectService.CurrentProject;
-                    rec = new TileLayerRecord(project);
+                    rec = new TileLayerRecord(projectService.CurrentProject);
                     rec.TileLayer = tileLayer;
                     registeredLayers.Add(tileLayer, rec);
                 }
@@ -146,8 +145,7 @@ namespace Maps.Plugins.Adapters
                 TileLayerRecord rec;
                 if (!registeredLayers.ContainsKey(tileLayer))
                 {
-                    PerseusProject project = projectService.CurrentProject;
-                    rec = new TileLayerRecord(project);
+                    rec = new TileLayerRecord(projectService.CurrentProject);
                     rec.TileLayer = tileLayer;
                     registeredLayers.Add(tileLayer, rec);
                 }

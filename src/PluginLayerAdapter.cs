@@ -24,10 +24,9 @@ namespace Maps.Plugins.Adapters
 
         private void Layer_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            var propertyName = e.PropertyName;
             // Only names that match a wrapped property are forwarded. Any other change
             // notification from the plugin layer is dropped.
-            switch (propertyName)
+            switch (e.PropertyName)
             {
                 case nameof(DisplayName):
                     OnPropertyChanged(nameof(DisplayName));

@@ -53,20 +53,12 @@ namespace Maps.Plugins.Adapters
         /// </summary>
         public Length Width
         {
-            get
-            {
-                var bounds = VisibleLayer.GetVisibleBounds();
-                return bounds.Width;
-            }
+            get { return VisibleLayer.GetVisibleBounds().Width; }
         }
 
         public Length Height
         {
-            get
-            {
-                var bounds = VisibleLayer.GetVisibleBounds();
-                return bounds.Height;
-            }
+            get { return VisibleLayer.GetVisibleBounds().Height; }
         }
 
         /// <summary>
@@ -74,11 +66,7 @@ namespace Maps.Plugins.Adapters
         /// </summary>
         public Matrix AggregatedTransform
         {
-            get
-            {
-                var transforms = VisibleLayer.TransformHistory;
-                return transforms.Aggregate();
-            }
+            get { return VisibleLayer.TransformHistory.Aggregate(); }
         }
 
         /// <summary>
@@ -87,9 +75,7 @@ namespace Maps.Plugins.Adapters
         /// </summary>
         public void ApplyTransform(Matrix transform, string description)
         {
-            var transforms = VisibleLayer.TransformHistory;
-            var transformData = new TransformData(transform, description);
-            transforms.Add(transformData);
+            VisibleLayer.TransformHistory.Add(new TransformData(transform, description));
         }
 
         public double? AdditiveOpacity
